@@ -88,7 +88,7 @@ public class collector : MonoBehaviour
 
 		f *= Random.Range(minCoinForce, maxCoinForce);
 
-		go.rigidbody2D.AddForce(f);
+		go.rigidbody.AddForce(f);
 	}
 
 	void Update()
