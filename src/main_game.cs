@@ -119,6 +119,7 @@ public class main_game : MonoBehaviour
         Vector3 cornerLoc = this.camera.ScreenToWorldPoint(Vector3.zero);
         bottomLeft.x = cornerLoc.x;
         bottomLeft.y = cornerLoc.y;
+        leftBoundery = bottomLeft.x;
         // Screen space puts the origin at lower left, so width and height give the upper right
         // corner.
         cornerLoc.y = Screen.height;
