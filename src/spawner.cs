@@ -164,11 +164,11 @@ public class spawner : MonoBehaviour
 			int randID;
 			bool success = false;
 
-			// Starts at a random collector and walks through all of them, wrapping to index 0 at
-			// the end.
+			// Starts at a random collector and walks through them, wrapping to index 0 at the end,
+			// until one activates; that one is counted in curBucket.
 			randID = Random.Range(0,collectorList.Length);
 
-			for(int i = collectorList.Length;i>0;i--)
+			for(int i = collectorList.Length;i>0 && !success;i--)
 			{
 				success = collectorList[randID].Activate();
 				randID++;
@@ -178,6 +178,8 @@ public class spawner : MonoBehaviour
 				}
 
 			}
+			if(success)
+				curBucket++;
 
 		}
 	}

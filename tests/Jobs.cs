@@ -159,6 +159,25 @@ public class Jobs
 	}
 
 	[Fact]
+	public void Job4_SlidesInOneFreeBucketAtATime()
+	{
+		Open("game");
+		Find<main_game>().startLives = 100;
+		collector[] buckets = Find<spawner>().collectorList;
+		int stays = 0;
+		bool staying = false;
+		for (int i = 30 * 60; i > 0; i--)
+		{
+			Engine.Frame();
+			int now = buckets.Count(b => b.lifetime > 0);
+			Assert.InRange(now, 0, 1);
+			stays += now == 1 && !staying ? 1 : 0;
+			staying = now == 1;
+		}
+		Assert.True(stays >= 2);
+	}
+
+	[Fact]
 	public void Job5_EnemiesAndLogsBreakPlatforms()
 	{
 		Game();
