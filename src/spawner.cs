@@ -94,8 +94,7 @@ public class spawner : MonoBehaviour
 				foreach (object_chance g in fishes)
 				{
 					spawnID -= g.chance;
-					// A draw of 0 lands on the first entry even when its weight is 0.
-					if(spawnID <= 0)
+					if(spawnID < 0)
 					{
 						toSpawn = g.go;
 		                	break;
@@ -109,7 +108,7 @@ public class spawner : MonoBehaviour
 				foreach(object_chance h in enemies)
 				{
 					spawnID -= h.chance;
-					if(spawnID <= 0)
+					if(spawnID < 0)
 					{
 						toSpawn = h.go;
 		                	break;
