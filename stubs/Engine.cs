@@ -78,12 +78,13 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours(live))
 				if (b && b.enabled && b.started)
 					Send(b, "Update");
-			foreach (var r in routines.ToList())
+			var running = routines.ToList();
+			routines.Clear();
+			foreach (var r in running.Where(r => r.owner))
 			{
-				routines.Remove(r);
-				if (r.owner && r.wait - Time.deltaTime > 0)
+				if (r.wait - Time.deltaTime > 0)
 					routines.Add((r.owner, r.routine, r.wait - Time.deltaTime));
-				else if (r.owner)
+				else
 					Resume(r.owner, r.routine);
 			}
 			EndFrame();

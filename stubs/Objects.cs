@@ -56,8 +56,6 @@ namespace UnityEngine
 		public Transform transform { get; }
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 
-		public static GameObject Find(string name) => Engine.live.FirstOrDefault(g => g.name == name);
-
 		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);

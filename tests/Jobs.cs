@@ -46,7 +46,7 @@ public class Jobs
 
 	static GameObject Drop(string name, float x, float y)
 	{
-		spawner s = GameObject.Find("spawner").GetComponent<spawner>();
+		spawner s = Find<spawner>();
 		GameObject prefab = s.fishes.Concat(s.enemies).First(c => c.go.name == name).go;
 		return (GameObject)UnityEngine.Object.Instantiate(prefab, new Vector3(x, y, 0), Quaternion.identity);
 	}
@@ -307,7 +307,7 @@ public class Jobs
 	public void Job8_WaterStepsThroughItsTiles()
 	{
 		Game();
-		Material water = GameObject.Find("water").GetComponent<Renderer>().sharedMaterial;
+		Material water = Named("water").Single().GetComponent<Renderer>().sharedMaterial;
 		Assert.Equal(0.5f, water.GetTextureScale("_MainTex").x);
 		Vector2[] tiles = { new Vector2(0.5f, 0), new Vector2(0, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0, 0) };
 		Engine.Run(0.1f);
