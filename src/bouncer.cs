@@ -67,7 +67,10 @@ public class bouncer : MonoBehaviour
 			{
 				flashCounter += d;
 				if (flashCounter > 0.05f)
+				{
 					childRend.enabled = !childRend.enabled;
+					flashCounter = 0.0f;
+				}
 			}
 		}
 
