@@ -168,7 +168,6 @@ public class Jobs
 		s.fishes = new[] { fishes[2], fishes[0], fishes[1], fishes[3] };
 		foreach (object_chance c in s.fishes)
 			c.chance = c.go.name == "gold fish" ? 0 : 1;
-		s.enemies = new[] { s.enemies[0] };
 		s.minSpawnTime = 0.2f;
 		s.maxSpawnTime = 0.4f;
 		List<GameObject> spawned = new List<GameObject>();
@@ -178,12 +177,15 @@ public class Jobs
 			for (int i = (int)(seconds * 60); i > 0; i--)
 			{
 				Engine.Frame();
-				foreach (GameObject g in Engine.objects.Where(g => g.GetComponent<fall_obj>() && !spawned.Contains(g)).ToList())
+				foreach (GameObject g in Engine.objects.Where(g => (g.GetComponent<fall_obj>() || g.GetComponent<log_obj>()) && !spawned.Contains(g)).ToList())
 				{
 					spawned.Add(g);
 					spawnX.Add(g.transform.position.x);
+					// Nothing removes a log, so it goes here to free its enemy slot.
+					if (g.GetComponent<log_obj>())
+						UnityEngine.Object.Destroy(g);
 					fall_obj f = g.GetComponent<fall_obj>();
-					if (f.collectable)
+					if (f && f.collectable)
 						Assert.Equal(g.transform.position, s.psList[f.points == 1 ? 0 : f.points == 3 ? 1 : 3].transform.position);
 				}
 				Assert.InRange(Engine.objects.Count(g => g.GetComponent<fall_obj>() is fall_obj f && f.collectable), 0, s.maxFish);
@@ -191,14 +193,14 @@ public class Jobs
 			}
 		}
 		Spawn(30);
-		Assert.Equal(new[] { "big fish", "boot", "enemy", "fish" }, spawned.Select(g => g.name).Distinct().OrderBy(n => n));
+		Assert.Equal(new[] { "big fish", "boot", "enemy", "fish", "log" }, spawned.Select(g => g.name).Distinct().OrderBy(n => n));
 		Assert.Contains(spawnX, x => x < 0);
 		Assert.All(spawnX, x => Assert.InRange(x, -5, 5));
 
 		s.safetyNet = new GameObject("safety net");
-		int enemies = spawned.Count(g => g.name == "enemy"), all = spawned.Count;
+		int enemies = spawned.Count(g => g.name == "enemy" || g.name == "log"), all = spawned.Count;
 		Spawn(20);
-		Assert.Equal(enemies, spawned.Count(g => g.name == "enemy"));
+		Assert.Equal(enemies, spawned.Count(g => g.name == "enemy" || g.name == "log"));
 		Assert.True(spawned.Count > all + 5);
 	}
 
