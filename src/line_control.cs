@@ -97,8 +97,8 @@ public class line_control : MonoBehaviour
 							else
 								angle = Mathf.Atan2(startPoint.y - endPoint.y, startPoint.x - endPoint.x);
 							// Rotate is relative, so only the change from the stored angle is
-							// applied; 57.29578 converts radians to degrees.
-							curObj.transform.Rotate(0, 0, 57.29578f * (angle - curObj.angle));
+							// applied, in degrees.
+							curObj.transform.Rotate(0, 0, Mathf.Rad2Deg * (angle - curObj.angle));
 							curObj.angle = angle;
 
 							// The normal is perpendicular to the line, with y never negative; a

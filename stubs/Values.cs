@@ -84,6 +84,7 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
+		public const float Rad2Deg = 360f / (PI * 2);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Abs(float f) => Math.Abs(f);
 	}
