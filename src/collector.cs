@@ -17,7 +17,7 @@ public class collector : MonoBehaviour
 	float distanceTravel;
 	public float lifetime;
 	public float activeTimeMin, activeTimeMax;
-	bool aten = false;
+	bool eaten = false;
 	float scaleMult = 1.0f;
 
 	/// <summary>
@@ -47,7 +47,7 @@ public class collector : MonoBehaviour
 	void Start()
 	{
 		collider.isTrigger = true;
-		aten = false;
+		eaten = false;
 		scaleMult = 1.0f;
 	}
 
@@ -60,7 +60,7 @@ public class collector : MonoBehaviour
 		{
 			score += fo.points;
 
-			aten = true;
+			eaten = true;
 
 			if (fo.points > 0 && (coinObj) != null)
 				SpawnCoin(fo.points);
@@ -94,21 +94,21 @@ public class collector : MonoBehaviour
 	void Update()
 	{
 		float d = Time.deltaTime;
-		if (aten)
+		if (eaten)
 		{
 			// The pulse grows the scale at 2 per second until it passes 1.2, then shrinks it at 4
 			// per second back to exactly 1.
 			if (scaleMult > 1.2f)
-				aten = false;
+				eaten = false;
 			else
 			{
 				scaleMult += d * 2.0f;
 
-				Vector3 pos = Vector3.zero;
+				Vector3 scale = Vector3.zero;
 
-				pos.x = pos.y = pos.z = scaleMult;
+				scale.x = scale.y = scale.z = scaleMult;
 
-				transform.localScale = pos;
+				transform.localScale = scale;
 			}
 		}
 		else if (scaleMult > 1.0f)
@@ -117,11 +117,11 @@ public class collector : MonoBehaviour
 			if (scaleMult < 1.0f)
 				scaleMult = 1.0f;
 
-			Vector3 pos = Vector3.zero;
+			Vector3 scale = Vector3.zero;
 
-			pos.x = pos.y = pos.z = scaleMult;
+			scale.x = scale.y = scale.z = scaleMult;
 
-			transform.localScale = pos;
+			transform.localScale = scale;
 		}
 
 		if (distanceTravel > 0.0f)

@@ -81,10 +81,10 @@ public class main_game : MonoBehaviour
 	/// 0.5*1.5+0.5 = 1.25. Needs Start to have run and maxPlaneSize different from minPlaneSize,
 	/// else it divides by zero.
 	/// </summary>
-	public float CalculatePower(float pw)
+	public float CalculatePower(float size)
 	{
 		float ret;
-		ret = pw - minPlaneSize;
+		ret = size - minPlaneSize;
 		ret /= diffSize;
 		ret = 1-ret;
 		ret *= diffForce;

@@ -124,28 +124,28 @@ public class spawner : MonoBehaviour
 				newPos.x = Random.Range(main_game.Instance.leftBoundery + spawnEdgeOffset,main_game.Instance.rightBoundery - spawnEdgeOffset);
 
                 GameObject newObj = (GameObject)Instantiate(toSpawn, newPos, Quaternion.identity);
-                fall_obj newObj2 = newObj.GetComponent<fall_obj>();
+                fall_obj newFallObj = newObj.GetComponent<fall_obj>();
                 // Anything without a collectable fall_obj counts as an enemy.
-                if (newObj2 && newObj2.collectable)
+                if (newFallObj && newFallObj.collectable)
                 {
                     curFish++;
                     // Particle effect depends on point value: 1, 3 and 10 get their own; any other
                     // value uses the fourth. psList needs at least four entries.
-                    if (newObj2.points == 1)
+                    if (newFallObj.points == 1)
                     {
-                        newObj2.SetPS(psList[0]);
+                        newFallObj.SetPS(psList[0]);
                     }
-                    else if (newObj2.points == 3)
+                    else if (newFallObj.points == 3)
                     {
-                        newObj2.SetPS(psList[1]);
+                        newFallObj.SetPS(psList[1]);
                     }
-                    else if (newObj2.points == 10)
+                    else if (newFallObj.points == 10)
                     {
-                        newObj2.SetPS(psList[2]);
+                        newFallObj.SetPS(psList[2]);
                     }
                     else
                     {
-                        newObj2.SetPS(psList[3]);
+                        newFallObj.SetPS(psList[3]);
                     }
                 }
                 else
