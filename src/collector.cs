@@ -62,7 +62,7 @@ public class collector : MonoBehaviour
 
 			eaten = true;
 
-			if (fo.points > 0 && (coinObj) != null)
+			if (fo.points > 0 && coinObj != null)
 				SpawnCoin(fo.points);
 
 			main_game.Instance.scoreText.text = score.ToString();
