@@ -80,7 +80,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job1_DragDrawsPlatformsThatAgeFlashAndBreak()
+	public void DragDrawsPlatformsThatAgeFlashAndBreak()
 	{
 		Game();
 		Touch(TouchPhase.Began, -2, 8);
@@ -113,7 +113,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job2_BouncedFishInBucketScoresAndThrowsCoin()
+	public void BouncedFishInBucketScoresAndThrowsCoin()
 	{
 		Game();
 		bouncer platform = Catch();
@@ -128,7 +128,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job3_MissedFishCostLivesAndTheLastShowsTheScore()
+	public void MissedFishCostLivesAndTheLastShowsTheScore()
 	{
 		Game();
 		Catch();
@@ -159,7 +159,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job4_SpawnsByWeightWithinCapsAcrossTheWidth()
+	public void SpawnsByWeightWithinCapsAcrossTheWidth()
 	{
 		Open("game");
 		Find<main_game>().startLives = 100;
@@ -205,7 +205,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job4_SlidesInOneFreeBucketAtATime()
+	public void SlidesInOneFreeBucketAtATime()
 	{
 		Open("game");
 		Find<main_game>().startLives = 100;
@@ -224,7 +224,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job5_EnemiesAndLogsBreakPlatforms()
+	public void EnemiesAndLogsBreakPlatforms()
 	{
 		Game();
 		Drag(-3, 6, -1, 6, 1, 6);
@@ -252,7 +252,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job6_FocusLostPausesGameAndMusic()
+	public void FocusLostPausesGameAndMusic()
 	{
 		Open("menu");
 		Engine.Run(0.1f);
@@ -276,7 +276,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job7_MenuAndResultButtonsLoadScenesWithOneMusicAndAdManager()
+	public void MenuAndResultButtonsLoadScenesWithOneMusicAndAdManager()
 	{
 		Open("menu");
 		Engine.Run(0.1f);
@@ -306,7 +306,7 @@ public class Jobs
 	}
 
 	[Fact]
-	public void Job8_WaterStepsThroughItsTiles()
+	public void WaterStepsThroughItsTiles()
 	{
 		Game();
 		Material water = Named("water").Single().GetComponent<Renderer>().sharedMaterial;
