@@ -70,7 +70,7 @@ public class line_control : MonoBehaviour
 							{
 								mag = main_game.Instance.maxPlaneSize;
 
-								Vector3 delta = Vector2.zero;
+								Vector3 delta = Vector3.zero;
 
 								delta.x = endPoint.x - startPoint.x;
 								delta.y = endPoint.y - startPoint.y;
