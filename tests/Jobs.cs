@@ -198,9 +198,10 @@ public class Jobs
 		Assert.All(spawnX, x => Assert.InRange(x, -5, 5));
 
 		s.safetyNet = new GameObject("safety net");
-		int enemies = spawned.Count(g => g.name == "enemy" || g.name == "log"), all = spawned.Count;
+		int Enemies() => spawned.Count(g => g.name == "enemy" || g.name == "log");
+		int enemies = Enemies(), all = spawned.Count;
 		Spawn(20);
-		Assert.Equal(enemies, spawned.Count(g => g.name == "enemy" || g.name == "log"));
+		Assert.Equal(enemies, Enemies());
 		Assert.True(spawned.Count > all + 5);
 	}
 
